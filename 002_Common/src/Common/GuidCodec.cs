@@ -1,0 +1,35 @@
+using System;
+
+namespace Common
+{
+    public static class GuidCodec
+    {
+        public static string DecodeToGuid(string str)
+        {
+            var arr = ByteConverter.FromBase32(str);
+            return arr.Length!=16 ? "Wrong" : new Guid(arr).ToString();
+        }
+
+        public static string EncodeGuid(string guid)
+        {
+            try
+            {
+                var guidObj = Guid.Parse(guid);
+                return ByteConverter.ToBase32(guidObj.ToByteArray());
+            }
+            catch (Exception ex)
+            {
+                throw new Exception(guid + " was an invalid GUID", ex);
+            }
+        }
+        //Backwards Compat
+        public static string Decode(string str)
+        {
+            return DecodeToGuid(str);
+        }
+        public static string Encode(string guid)
+        {
+            return EncodeGuid(guid);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Cerebro.Wisdom.Models{
+/// <summary>
+/// None is 0, the value an unset field holds.
+/// </summary>
+public enum EventStatus{
+None,
+Primary,
+Secondary
+}
+}

@@ -1,0 +1,28 @@
+using System.Reflection;
+namespace Cerebro.Wisdom{
+[Obfuscation(ApplyToMembers=true)]
+public enum WisdomResultEnum{
+Pending,
+Pass = 1,
+NotRelevant,
+InsightsNotRun,
+InsightsNotRun_LongerSamplePeriodRequired,
+NoInsightsIdentified,
+Fail = 99,
+Fail_Firewall_OutboundEchoRequestsBlocked = 100,
+Fail_Firewall_InboundEchoAndTimeExpiredResponsesBlocked,
+Fail_Firewall_InboundTimeExpiredResponsePackets,
+Fail_LAN_SustainedBandwidthSaturation = 103,
+Fail_LAN_Vision_SustainedPacketLoss,
+Fail_LAN_Vision_BandwidthSaturation,
+Fail_WAN_SustainedPacketLossFound = 500,
+Fail_WAN_SustainedBandwidthSaturation,
+Fail_WAN_SustainedBandwidthSaturation_LAN_Network_Border,
+Fail_WAN_SustainedBandwidthSaturation_LAN_ISP_Border,
+Fail_ISP_Vision_SustainedPacketLoss,
+Fail_ISP_Vision_BandwidthSaturation,
+Fail_WAN_Vision_SustainedPacketLoss,
+Fail_WAN_Vision_BandwidthSaturation,
+Fail_Target_NotReachable = 1000
+}
+}
