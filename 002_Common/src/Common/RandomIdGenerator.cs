@@ -6,7 +6,7 @@ namespace Common
 {
     public static class RandomIdGenerator
     {
-        static char[] Characters = @"3456789abcdefghijklmnpqrstuvwxyz".ToCharArray();
+        internal static char[] Characters = @"3456789abcdefghijklmnpqrstuvwxyz".ToCharArray();
         static RandomNumberGenerator RandomGenerator = RandomNumberGenerator.Create();
         static int Length = 17;
         //StringBuilder needed for Range, could otherwise be a one-liner

@@ -1,0 +1,6 @@
+namespace Batches
+{
+    public class BatchItem
+    {
+    }
+}

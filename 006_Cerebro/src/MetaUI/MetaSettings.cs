@@ -1,0 +1,4 @@
+namespace MetaUI{
+public class MetaSettings{
+}
+}

@@ -1,0 +1,7 @@
+using System;
+namespace Remoting{
+public class ContractAttribute : Attribute{
+public ContractAttribute(int version){
+}
+}
+}

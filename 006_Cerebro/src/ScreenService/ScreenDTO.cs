@@ -1,0 +1,6 @@
+namespace ScreenService{
+public class ScreenDTO{
+}
+public interface IScreenResponse{
+}
+}

@@ -1,0 +1,6 @@
+namespace Seldevel.Common{
+public interface IDateTimeRange{
+}
+public class DateTimeRange : IDateTimeRange{
+}
+}

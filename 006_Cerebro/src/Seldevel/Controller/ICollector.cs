@@ -1,0 +1,4 @@
+namespace Seldevel.Controller{
+public interface ICollector{
+}
+}

@@ -1,0 +1,4 @@
+namespace Seldevel.Licensing{
+public interface ILicense{
+}
+}

@@ -1,0 +1,6 @@
+namespace Seldevel.PacketGenerator{
+public interface IPacketGenInfo{
+}
+public interface INetworkInterfaceData{
+}
+}

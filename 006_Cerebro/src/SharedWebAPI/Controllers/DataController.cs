@@ -1,0 +1,6 @@
+namespace SharedWebAPI.Controllers{
+public class DataController{
+public class AlertEventLogEntryDTO{
+}
+}
+}
