@@ -11,7 +11,7 @@ using C;
 using f;
 using Newtonsoft.Json.Linq;
 using NLog;
-using StringTables;
+using Resources;
 
 
 namespace Updates

@@ -6,7 +6,7 @@ using Foundation;
 using G;
 using LocalizationResources;
 using Menus;
-using StringTables;
+using Resources;
 
 namespace Updates
 {

@@ -9,7 +9,7 @@ using LocalizationResources;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PingPlotter.Mac;
-using StringTables;
+using Resources;
 using Seldevel.Utils;
 
 namespace Updates

@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using StringTables;
+using Resources;
 
 namespace PingPlotter.Mac.Models
 {
