@@ -46,7 +46,7 @@ namespace AppKit
     {
         public string StringValue { get; set; } = "";
 
-        public virtual CGSize SizeThatFits( CGSize _size ) { return new CGSize( 4 + 7 * StringValue.Length, 17 ); }
+        public virtual CGSize SizeThatFits( CGSize _size ) { return new CGSize( 4 + 7 * ( StringValue?.Length ?? 0 ), 17 ); }
 
         public void SizeToFit()
         {
