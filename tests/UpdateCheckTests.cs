@@ -45,7 +45,7 @@ public abstract class UpdatesFixture : IDisposable
 
     protected static Server Serve( string latest, string user = null, string password = null )
     {
-        return Server.Start( "http://127.0.0.1:0", new Release( latest, "alert " + latest, "notes", "https://download.invalid/", DateTimeOffset.Now.AddDays( 10 ), DateTimeOffset.Now.AddDays( 20 ) ), user, password );
+        return Server.Start( "http://127.0.0.1:0", new Release( latest, "alert " + latest, "what changed", "https://download.invalid/", DateTimeOffset.Now.AddDays( 10 ), DateTimeOffset.Now.AddDays( 20 ) ), user, password );
     }
 
     protected static void Overrides( string address, params (string key, string value)[] more )
