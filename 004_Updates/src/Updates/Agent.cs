@@ -45,7 +45,7 @@ namespace Updates
         {
 
             // Disposing the client here also ends the request on every return path.
-            using ( HttpClient client = t.A( StringTable.iE() ) )
+            using ( HttpClient client = Common.HttpClientProvider.CreateClient( StringTable.iE() ) )
             {
                 try
                 {
