@@ -1,0 +1,8 @@
+namespace MagHubShared.SessionSyncState
+{
+    public class MagnetoSessionSyncState
+    {
+        public long SentinelID { get; set; }
+        public long SessionID { get; set; }
+    }
+}
