@@ -75,10 +75,13 @@ namespace MagHubShared.ClientConnection
 
     public class ClientConnection
     {
+        private static readonly object CloseSocket = new object();
+
         protected WebSocket Socket;
         protected readonly CancellationToken CancelToken;
         protected bool Established;
-        private readonly object _sendLock = new object();
+        // Writes one message at a time, in order, without blocking the sender.
+        private readonly ActionBlock<object> _outbox;
         private int _closed;
 
         // Wraps a socket that is already open and identified.
@@ -87,6 +90,7 @@ namespace MagHubShared.ClientConnection
             Socket = socket;
             CancelToken = cancelToken;
             Established = socket != null;
+            _outbox = new ActionBlock<object>(Write);
         }
 
         public event Action<Exception> ContextException;
@@ -121,10 +125,34 @@ namespace MagHubShared.ClientConnection
 
         public void SendMessage(object message)
         {
+            if (!IsClosed)
+                _outbox.Post(message);
+        }
+
+        private async Task Write(object message)
+        {
+            if (message == CloseSocket)
+            {
+                try
+                {
+                    if (Socket != null && (Socket.State == WebSocketState.Open || Socket.State == WebSocketState.CloseReceived))
+                    {
+                        using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(2)))
+                            await Socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "closed", timeout.Token);
+                    }
+                }
+                catch (Exception)
+                {
+                    // the socket is already gone
+                }
+                Socket?.Dispose();
+                return;
+            }
+            if (IsClosed)
+                return;
             try
             {
-                lock (_sendLock)
-                    MessageFraming.WriteAsync(Socket, message, CancelToken).GetAwaiter().GetResult();
+                await MessageFraming.WriteAsync(Socket, message, CancelToken);
             }
             catch (Exception e)
             {
@@ -139,19 +167,8 @@ namespace MagHubShared.ClientConnection
         {
             if (Interlocked.Exchange(ref _closed, 1) == 1)
                 return;
-            try
-            {
-                lock (_sendLock)
-                {
-                    if (Socket != null && (Socket.State == WebSocketState.Open || Socket.State == WebSocketState.CloseReceived))
-                        Socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "closed", CancellationToken.None).Wait(TimeSpan.FromSeconds(2));
-                }
-            }
-            catch (Exception)
-            {
-                // the socket is already gone
-            }
-            Socket?.Dispose();
+            _outbox.Post(CloseSocket);
+            _outbox.Complete();
             if (Established)
                 Closed?.Invoke(this);
         }
