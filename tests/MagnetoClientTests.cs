@@ -124,10 +124,11 @@ public class MagnetoClientTests
 
         // without a subscriber the sync fails and reports it
         var unhandled = NewClient(hub, sessions: sessions);
-        unhandled.ContextException += (e, _) => errors.Enqueue(e);
+        var unhandledErrors = new ConcurrentQueue<Exception>();
+        unhandled.ContextException += (e, _) => unhandledErrors.Enqueue(e);
         unhandled.StartConnectionMaintainer();
-        await Until(() => errors.Count == 2);
-        Assert.All(errors, e => Assert.Contains("without a SessionSyncStarted Handler", e.Message));
+        await Until(() => unhandledErrors.Count == 2);
+        Assert.All(unhandledErrors, e => Assert.Contains("without a SessionSyncStarted Handler", e.Message));
         unhandled.Close();
     }
 

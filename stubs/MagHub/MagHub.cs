@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Seldevel.Utils;
@@ -66,9 +67,8 @@ namespace MagHubStub
             using (var hub = Start(args[0], args[1], args[2]))
             {
                 Console.WriteLine("Hub stand-in listening on " + hub.Address);
-                var stop = new TaskCompletionSource<object>();
-                Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.TrySetResult(null); };
-                await stop.Task;
+                // until Ctrl+C or SIGTERM
+                await hub._app.WaitForShutdownAsync();
             }
         }
 
