@@ -6,7 +6,7 @@ namespace A
     public static class t
     {
         /// <summary>
-        /// The app's HTTP clients come from the shared provider.
+        /// The app's other name for HttpClientProvider.CreateClient, which its callers now use.
         /// </summary>
         public static HttpClient A( string _userAgent )
         {
