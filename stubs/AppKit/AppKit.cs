@@ -103,7 +103,6 @@ namespace AppKit
         public void SetMenu( NSMenu _menu, nint _segment ) { segments[(int)_segment].Menu = _menu; }
         public NSMenu GetMenu( nint _segment ) { return segments[(int)_segment].Menu; }
         public void SetSelected( bool _selected, nint _segment ) { segments[(int)_segment].Selected = _selected; }
-        public bool IsSelectedForSegment( nint _segment ) { return segments[(int)_segment].Selected; }
 
         /// <summary>
         /// Each segment is as wide as its label and image plus padding.
@@ -154,7 +153,6 @@ namespace AppKit
 
     public class NSWindow : NSObject
     {
-        public string Title { get; set; }
         public NSView ContentView { get; set; } = new NSView();
     }
 
@@ -225,9 +223,6 @@ namespace AppKit
     public class NSMenu : NSObject
     {
         private readonly List<NSMenuItem> items = new List<NSMenuItem>();
-
-        public NSMenu() { }
-        public NSMenu( string _title ) { Title = _title; }
 
         public string Title { get; set; } = "";
         public bool AutoEnablesItems { get; set; } = true;

@@ -97,8 +97,5 @@ namespace ObjCRuntime
 {
     public class Selector
     {
-        public Selector( string _name ) { Name = _name; }
-
-        public string Name { get; }
     }
 }
