@@ -78,6 +78,32 @@ public class MagnetoClientTests
     }
 
     [Fact]
+    public async Task RetriesAFailedSyncOnAFreshConnectionAndNeedsNoClientDetails()
+    {
+        using var hub = StartHub();
+        int calls = 0;
+        var client = new MagnetoClient(new MagHubConfigUrl(hub.Address, hub.UniqueID, Key), "m-1", "2.1", 0,
+            _ => Interlocked.Increment(ref calls) == 1 ? throw new InvalidOperationException("store busy") : new CerebroSessionSyncRequest[0]);
+        var states = new ConcurrentQueue<MagHubClientConnectionState>();
+        var errors = new ConcurrentQueue<Exception>();
+        bool waiting = false;
+        client.ConnectionChanged += states.Enqueue;
+        client.ContextException += (e, _) => errors.Enqueue(e);
+        client.InfoLogger += (m, _) => waiting |= m.StartsWith("Waiting on socket close");
+        client.StartConnectionMaintainer();
+        await Until(() => waiting);
+        await Task.Delay(300);
+
+        var attempt = new[] { MagHubClientConnectionState.AttemptingConnection, MagHubClientConnectionState.SyncingData };
+        Assert.Equal(attempt.Concat(attempt).Append(MagHubClientConnectionState.ConnectionEstablished), states);
+        Assert.Equal("store busy", Assert.Single(errors).Message);
+        Assert.Equal(2, hub.Identifications);
+        Assert.True(client.IsConnected && hub.IsClientConnected);
+        Assert.Empty(hub.Received.OfType<ClientDetailsMessage>());
+        client.Close();
+    }
+
+    [Fact]
     public async Task WrongKeyKeepsRetryingWhileUnknownCredentialsStop()
     {
         using var hub = StartHub();

@@ -349,6 +349,11 @@ namespace MagHubClient
                         {
                             HandleContextException(ex, true);
                             LastConnectionErrorMessage = ex.Message;
+                            // A sync or client details step that failed on a published connection
+                            // closes it, so the loop retries on a fresh one. The wait below then
+                            // only ends when the fresh connection closes.
+                            (magnetoConnection as ClientConnection)?.Close();
+                            connectionClosedTcs = new TaskCompletionSource<object>();
                         }
 
                         //wait a bit since we failed
@@ -382,8 +387,10 @@ namespace MagHubClient
 
         public void SendClientDetails()
         {
-            // Requires a clientDetailsGetter. It is optional in the constructor, but this call
-            // makes no null check.
+            // Without a clientDetailsGetter, which is optional in the constructor, there is
+            // nothing to send.
+            if (_clientDetailsGetter == null)
+                return;
             var clientDetails = _clientDetailsGetter.Invoke();
             var msg = new ClientDetailsMessage()
             {
