@@ -285,7 +285,7 @@ namespace MagHubClient
                     // Each outer pass gets a fresh completion source. It completes when the live
                     // connection closes or when the client is cancelled, whichever comes first.
                     var connectionClosedTcs = new TaskCompletionSource<object>();
-                    _cancelToken.Token.Register(() => connectionClosedTcs.TrySetResult(null));
+                    using var cancelRegistration = _cancelToken.Token.Register(() => connectionClosedTcs.TrySetResult(null));
 
                     //we are reconnecting, so clean up potentially connected connection                    
                     magnetoConnection = null;
@@ -296,6 +296,7 @@ namespace MagHubClient
                     {
                         // This token is cancelled at the end of each outer pass. That stops inbox
                         // handlers that are still waiting for their turn on the old connection.
+                        _connectionCancellationTokenSource?.Dispose();
                         _connectionCancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(_cancelToken.Token);
                         try
                         {
@@ -573,7 +574,7 @@ namespace MagHubClient
         {
             var uri = ApiUriBuilder.CreateMagnetoApiUri(HubEndPoint, MagnetoUniqueID, MagnetoKey, _machineID, "DeleteMagneto",
                   ("magnetoUniqueID", magnetoUniqueID));
-            var res = await _httpClient.GetAsync(uri);
+            using var res = await _httpClient.GetAsync(uri);
 
             res.EnsureSuccessStatusCode();
             // If the response has no success field, the default is true, so only an explicit false
@@ -616,7 +617,7 @@ namespace MagHubClient
         {
             var uri = ApiUriBuilder.CreateMagnetoApiUri(HubEndPoint, MagnetoUniqueID, MagnetoKey, _machineID, "ForceReconnect",
                   ("sentinelUniqueID", sentinelUniqueID));
-            var res = await _httpClient.GetAsync(uri);
+            using var res = await _httpClient.GetAsync(uri);
 
             res.EnsureSuccessStatusCode();
             var resultData = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(await res.Content.ReadAsStringAsync(), new { success = true, message = "" });
@@ -636,7 +637,7 @@ namespace MagHubClient
         {
             var uri = ApiUriBuilder.CreateMagnetoApiUri(HubEndPoint, MagnetoUniqueID, MagnetoKey, _machineID, "UpdateSentinelName",
                   ("sentinelUniqueID", sentinelUniqueID), ("newName", newName));
-            var res = await _httpClient.GetAsync(uri);
+            using var res = await _httpClient.GetAsync(uri);
 
             res.EnsureSuccessStatusCode();
 
@@ -657,7 +658,7 @@ namespace MagHubClient
         {
             var uri = ApiUriBuilder.CreateMagnetoApiUri(HubEndPoint, MagnetoUniqueID, MagnetoKey, _machineID, "SendMagicLink",
                   ("sentinelUniqueID", sentinelUniqueID), ("destinationEmail", destinationEmail));
-            var res = await _httpClient.GetAsync(uri);
+            using var res = await _httpClient.GetAsync(uri);
 
             res.EnsureSuccessStatusCode();
 
@@ -670,7 +671,7 @@ namespace MagHubClient
         public async Task<(bool success, string message)> GetAutoSentinelConfigLink()
         {
             var uri = ApiUriBuilder.CreateMagnetoApiUri(HubEndPoint, MagnetoUniqueID, MagnetoKey, _machineID, "GetAutoSentinelConfigLink");
-            var res = await _httpClient.GetAsync(uri);
+            using var res = await _httpClient.GetAsync(uri);
             res.EnsureSuccessStatusCode();
 
             var resultData = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(await res.Content.ReadAsStringAsync(), new { success = false, message = (string)null, shortenedUrl = (string)null, shortenedUrlDomain = (string)null });
@@ -684,7 +685,7 @@ namespace MagHubClient
         {
             var uri = ApiUriBuilder.CreateMagnetoApiUri(HubEndPoint, MagnetoUniqueID, MagnetoKey, _machineID, "GetSentinelMagicLink",
                   ("sentinelUniqueID", sentinelUniqueID));
-            var res = await _httpClient.GetAsync(uri);
+            using var res = await _httpClient.GetAsync(uri);
 
             res.EnsureSuccessStatusCode();
 
@@ -697,7 +698,7 @@ namespace MagHubClient
         {
             var uri = ApiUriBuilder.CreateMagnetoApiUri(HubEndPoint, MagnetoUniqueID, MagnetoKey, _machineID, "SendSentinelAutoConfigLink",
                  ("destinationEmail", destinationEmail));
-            var res = await _httpClient.GetAsync(uri);
+            using var res = await _httpClient.GetAsync(uri);
 
             res.EnsureSuccessStatusCode();
 
@@ -722,7 +723,7 @@ namespace MagHubClient
         public async Task<bool> IsValidMagnetoCredentials()
         {
             var uri = ApiUriBuilder.CreateMagnetoApiUri(HubEndPoint, MagnetoUniqueID, MagnetoKey, _machineID, "ValidateCredentials");
-            var res = await _httpClient.GetAsync(uri);
+            using var res = await _httpClient.GetAsync(uri);
             res.EnsureSuccessStatusCode();
             var resultData = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(await res.Content.ReadAsStringAsync(), new { status = "" });
             // Credentials count as valid only when the status is exactly "ok". Non-success HTTP
@@ -733,7 +734,7 @@ namespace MagHubClient
         {
             var uri = ApiUriBuilder.CreateMagnetoApiUri(HubEndPoint, MagnetoUniqueID, MagnetoKey, _machineID, "GetSentinelConfigLinkID",
                 ("sentinelUniqueID", sentinelUniqueID));
-            var res = await _httpClient.GetAsync(uri);
+            using var res = await _httpClient.GetAsync(uri);
             res.EnsureSuccessStatusCode();
             return await res.Content.ReadAsStringAsync();
         }
