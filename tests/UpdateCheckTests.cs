@@ -157,8 +157,8 @@ public class UpdateCheckTests : UpdatesFixture
     [Fact]
     public async Task OverridesGiveCredentialsAndTheShownVersion()
     {
-        using Server server = Serve( "99.0", "ann", "s3cret" );
-        Overrides( server.Address, ( StringTable.ie(), "ann" ), ( StringTable.iF(), "s3cret" ), ( StringTable.Iz(), "local build" ) );
+        using Server server = Serve( "99.0", "ann", "s3cret密码" );
+        Overrides( server.Address, ( StringTable.ie(), "ann" ), ( StringTable.iF(), "s3cret密码" ), ( StringTable.Iz(), "local build" ) );
         await Check( new PlatformSettings(), true );
         Assert.Single( server.Posts );
         Assert.Equal( new[] { "alert 99.0", "local build" }, Prompt() );

@@ -64,7 +64,7 @@ namespace UpdateServer
         {
             if ( user != null )
             {
-                string expected = Convert.ToBase64String( Encoding.ASCII.GetBytes( string.Format( StringTable.@if(), user, password ) ) );
+                string expected = Convert.ToBase64String( Encoding.UTF8.GetBytes( string.Format( StringTable.@if(), user, password ) ) );
                 if ( !AuthenticationHeaderValue.TryParse( _request.Headers.Authorization, out AuthenticationHeaderValue auth ) || auth.Scheme != StringTable.iG() || auth.Parameter != expected )
                     return Results.Unauthorized();
             }

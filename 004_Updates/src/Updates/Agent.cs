@@ -54,9 +54,8 @@ namespace Updates
                     {
                         string username = (string)Cu.a().Value<string>( StringTable.ie() ) ?? StringTable.M();
                         string password = (string)Cu.a().Value<string>( StringTable.iF() ) ?? StringTable.M();
-                        // ASCII encoding turns any non-ASCII character into a question mark, so
-                        // such passwords are sent changed.
-                        string cre = Convert.ToBase64String( Encoding.ASCII.GetBytes( string.Format( StringTable.@if(), username, password ) ) );
+                        // UTF-8 keeps non-ASCII characters, which ASCII would turn into question marks.
+                        string cre = Convert.ToBase64String( Encoding.UTF8.GetBytes( string.Format( StringTable.@if(), username, password ) ) );
                         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue( StringTable.iG(), cre );
                     }
 
