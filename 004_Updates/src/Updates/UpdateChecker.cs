@@ -83,13 +83,12 @@ namespace Updates
                     // Check if the local cache is out of date compared to web
                     if ( _settings.NotifyVersionMethod == NotifyVersionMethod.NextVersion )
                     {
-                        // This compares against the previously cached answer; if the cache is
-                        // empty or cannot be parsed, the throw lands in the catch and the new
-                        // results are not saved.
-                        UpdateInfo localVersion = JsonConvert.DeserializeObject<UpdateInfo>( _settings.LastVersioncheckResults );
+                        // This compares against the previously cached answer; with no cached
+                        // answer there is nothing to compare, and the new results become it.
+                        UpdateInfo localVersion = JsonConvert.DeserializeObject<UpdateInfo>( _settings.LastVersioncheckResults ?? StringTable.M() );
 
                         // Local Version != Web Version
-                        if ( localVersion.LatestVersion != webVersion.LatestVersion )
+                        if ( localVersion != null && localVersion.LatestVersion != webVersion.LatestVersion )
                         {
                             forceRenotify = true;
                             // A new latest version clears the user's "next version" choice and
