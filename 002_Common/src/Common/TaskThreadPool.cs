@@ -31,7 +31,7 @@ namespace Common
         void ThreadRunner()
         {
             ThreadNaming.SetThreadName(TaskName + @"ThreadRunner");
-            var tryAgain = new AutoResetEvent(false);
+            using var tryAgain = new AutoResetEvent(false);
             while (!_RunnerThreadCancellation.IsCancellationRequested)
             {
                 AddItemEvent.WaitOne();//Wait for somebody to wake us up
@@ -109,6 +109,7 @@ namespace Common
         {
             _RunnerThreadCancellation.Cancel();
             TaskQueue.CompleteAdding();
+            AddItemEvent.Set();//wake the runner so it sees the cancellation and exits
         }
     }
 }
