@@ -11,7 +11,9 @@ namespace Common
     {
         public HttpClient CreateClient(string userAgent)
         {
-            return new HttpClient();
+            var client = new HttpClient();
+            client.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", userAgent);
+            return client;
         }
     }
     public class HttpClientProvider
