@@ -6,7 +6,7 @@ namespace Storage
 {
     /// <summary>
     /// Command with a key and a value parameter; the statement text and both parameter names come
-    /// from ha.SqlText.
+    /// from SqlText.
     /// </summary>
     public class ParameterizedQuery : Batches.QueryBase
     {
@@ -28,7 +28,7 @@ namespace Storage
 
         protected override string CommandText
         {
-            get { return ha.SqlText.KeyValueCommand(); }
+            get { return SqlText.KeyValueCommand(); }
         }
 
         /// <summary>
@@ -37,8 +37,8 @@ namespace Storage
         /// </summary>
         protected override void BindParameters()
         {
-            KeyParameter = CreateParameter(ha.SqlText.KeyParameterName(), DbType.Int64);
-            ValueParameter = CreateParameter(ha.SqlText.ValueParameterName(), DbType.String);
+            KeyParameter = CreateParameter(SqlText.KeyParameterName(), DbType.Int64);
+            ValueParameter = CreateParameter(SqlText.ValueParameterName(), DbType.String);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace Storage
 
         protected override string CommandText
         {
-            get { return ha.SqlText.TableCommand(); }
+            get { return SqlText.TableCommand(); }
         }
     }
 }

@@ -1,4 +1,4 @@
-namespace ha
+namespace Storage
 {
     /// <summary>
     /// The SQL of the key/value table: a 64-bit integer key and a text value, unique by key.
