@@ -7,7 +7,7 @@ using c;
 using CoreGraphics;
 using G;
 using LocalizationResources;
-using Menus2;
+using Menus;
 using PingPlotter.Mac.Models;
 using Resources;
 using Updates;

@@ -1,6 +1,5 @@
 using AppKit;
 using LocalizationResources;
-using Menus2;
 
 namespace Menus
 {

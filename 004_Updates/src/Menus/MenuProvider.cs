@@ -1,6 +1,6 @@
 using AppKit;
 
-namespace Menus2
+namespace Menus
 {
     /// <summary>
     /// Provides a menu made on first use and filled by BuildMenu.

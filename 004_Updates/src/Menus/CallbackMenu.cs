@@ -3,7 +3,7 @@ using System.Reflection;
 
 using AppKit;
 
-namespace Menus2
+namespace Menus
 {
     /// <summary>
     /// NSMenu subclass that owns its own MenuDelegate and relays its highlight and open events to

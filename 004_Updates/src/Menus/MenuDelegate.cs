@@ -1,7 +1,7 @@
 using System;
 using AppKit;
 
-namespace Menus2
+namespace Menus
 {
     /// <summary>
     /// Forwards AppKit delegate calls to multicast handlers; with no handlers added, each event

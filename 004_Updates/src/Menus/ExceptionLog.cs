@@ -1,7 +1,7 @@
 using System;
 using f;
 
-namespace Menus2
+namespace Menus
 {
     /// <summary>
     /// The app's exception log, written through NLog.
