@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using App;
 using AppKit;
-using C;
 using Common;
 using CoreGraphics;
 using f;
@@ -103,7 +103,7 @@ class Program
         using (var server = UpdateServer.Server.Start("http://127.0.0.1:0", release))
         {
             // The local overrides point the check at the update-server stand-in.
-            Cu.DataFolder = folder;
+            LocalOverrides.DataFolder = folder;
             File.WriteAllText(Path.Combine(folder, "overrides.json"), new JObject { [StringTable.ig()] = server.Address }.ToString());
             await UpdateChecker.CheckForUpdateAsync(ft.Settings, true);
         }

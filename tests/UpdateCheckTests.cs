@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using App;
 using AppKit;
-using C;
 using f;
 using Foundation;
 using LocalizationResources;
@@ -30,7 +30,7 @@ public abstract class UpdatesFixture : IDisposable
     protected UpdatesFixture()
     {
         Directory.CreateDirectory( folder );
-        Cu.DataFolder = folder;
+        LocalOverrides.DataFolder = folder;
         ft.Settings = new PlatformSettings();
         NSAlert.Shown = null;
         NSApplication.SharedApplication.StopModal();
@@ -52,7 +52,7 @@ public abstract class UpdatesFixture : IDisposable
     {
         JObject o = new JObject { [StringTable.ig()] = address };
         foreach ( var (key, value) in more ) o[key] = value;
-        File.WriteAllText( Path.Combine( Cu.DataFolder, "overrides.json" ), o.ToString() );
+        File.WriteAllText( Path.Combine( LocalOverrides.DataFolder, "overrides.json" ), o.ToString() );
     }
 
     protected static string[] Prompt()
@@ -86,7 +86,7 @@ public abstract class UpdatesFixture : IDisposable
         MemoryTarget memory = new MemoryTarget { Layout = "${logger}|${message}" };
         LoggingConfiguration config = new LoggingConfiguration();
         config.AddRuleForAllLevels( memory );
-        fT.a().Configuration = config;
+        Logging.LogFactory().Configuration = config;
         return memory;
     }
 }
@@ -103,10 +103,10 @@ public class UpdateCheckTests : UpdatesFixture
         await Check( settings, true );
 
         var post = Assert.Single( server.Posts );
-        Assert.Equal( Cw.A().a().c(), post[StringTable.iH()] );
+        Assert.Equal( RunningApp.Current().MainAssembly().VersionText(), post[StringTable.iH()] );
         Assert.Equal( StringTable.bN(), post[StringTable.ih()] );
         Assert.Equal( "99.0", JObject.Parse( settings.LastVersioncheckResults ).Value<string>( StringTable.iA() ) );
-        Assert.Equal( Cw.A().a().c(), settings.LastCheckedVersionNumber );
+        Assert.Equal( RunningApp.Current().MainAssembly().VersionText(), settings.LastCheckedVersionNumber );
         Assert.InRange( settings.LastVersionCheckDate, DateTime.Now.AddMinutes( -1 ), DateTime.Now );
         PlatformSettings saved = ft.Load();
         Assert.Equal( settings.LastVersioncheckResults, saved.LastVersioncheckResults );

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using App;
 using AppKit;
 using c;
 using CoreGraphics;
-using G;
 using LocalizationResources;
 using Menus;
 using PingPlotter.Mac.Models;
@@ -35,7 +35,7 @@ public class UpdatesViewTests : UpdatesFixture
     public void ExpiryBannerShowsTextRenewsAndHides()
     {
         ExpiryBannerView banner = new ExpiryBannerView();
-        Gt label = Assert.Single( banner.Subviews.OfType<Gt>() );
+        Label label = Assert.Single( banner.Subviews.OfType<Label>() );
         TrialSegmentControl renew = Assert.Single( banner.Subviews.OfType<TrialSegmentControl>() );
         Assert.Equal( Strings.MaintenanceMenuRenewNow, renew.GetLabel( 0 ) );
         banner.BannerText = "Ends soon";
@@ -103,7 +103,7 @@ public class UpdatesViewTests : UpdatesFixture
         menu.AddMenuOpened( () => throw new InvalidOperationException( "boom" ) );
         menu.Delegate.MenuWillOpen( menu );
         Assert.Equal( new[] { "opened" }, order );
-        Assert.Equal( typeof( gO ).FullName + "|boom", Assert.Single( log.Logs ) );
+        Assert.Equal( typeof( ExceptionLog ).FullName + "|boom", Assert.Single( log.Logs ) );
 
         order.Clear();
         MenuDelegate own = new MenuDelegate( () => order.Add( "opening" ) );

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
+using App;
 using AppKit;
-using C;
 using Newtonsoft.Json;
 using NLog;
 using PingPlotter.Mac;
@@ -21,7 +21,7 @@ namespace f
             set { settings = value; }
         }
 
-        private static string SettingsPath { get { return Path.Combine( Cu.DataFolder, "settings.json" ); } }
+        private static string SettingsPath { get { return Path.Combine( LocalOverrides.DataFolder, "settings.json" ); } }
 
         public static PlatformSettings Load()
         {
@@ -31,18 +31,18 @@ namespace f
         /// <summary>
         /// Saves the app's settings to the data folder.
         /// </summary>
-        public static void aM()
+        public static void SaveSettings()
         {
-            Directory.CreateDirectory( Cu.DataFolder );
+            Directory.CreateDirectory( LocalOverrides.DataFolder );
             File.WriteAllText( SettingsPath, JsonConvert.SerializeObject( Settings ) );
         }
 
-        public static NSImage a( string _name )
+        public static NSImage ImageNamed( string _name )
         {
             return NSImage.ImageNamed( _name );
         }
 
-        public static NSWindow a()
+        public static NSWindow MainWindow()
         {
             return NSApplication.SharedApplication.MainWindow;
         }
@@ -86,12 +86,12 @@ namespace f
         }
     }
 
-    public static class fT
+    public static class Logging
     {
         /// <summary>
         /// The log factory the app logs through.
         /// </summary>
-        public static LogFactory a()
+        public static LogFactory LogFactory()
         {
             return LogManager.LogFactory;
         }

@@ -1,13 +1,13 @@
 using AppKit;
 
-namespace G
+namespace App
 {
     /// <summary>
     /// A label showing a text, sized to fit it when made.
     /// </summary>
-    public class Gt : NSTextField
+    public class Label : NSTextField
     {
-        public Gt( string _text )
+        public Label( string _text )
         {
             StringValue = _text;
             SizeToFit();

@@ -2,9 +2,9 @@ using System;
 using System.IO;
 using Newtonsoft.Json.Linq;
 
-namespace C
+namespace App
 {
-    public static class Cu
+    public static class LocalOverrides
     {
         /// <summary>
         /// The app's data folder, holding the local overrides and the saved settings.
@@ -15,7 +15,7 @@ namespace C
         /// The local overrides (a JSON object in the data folder), read anew on each call, or null
         /// when there is no such file.
         /// </summary>
-        public static JObject a()
+        public static JObject Read()
         {
             string path = Path.Combine( DataFolder, "overrides.json" );
             return File.Exists( path ) ? JObject.Parse( File.ReadAllText( path ) ) : null;
@@ -23,25 +23,25 @@ namespace C
     }
 
     /// <summary>
-    /// A() is the running app and a() its main assembly, whose version text c() gives.
+    /// Current() is the running app and MainAssembly() its main assembly, whose version text VersionText() gives.
     /// </summary>
-    public class Cw
+    public class RunningApp
     {
-        private static readonly Cw app = new Cw();
+        private static readonly RunningApp app = new RunningApp();
 
-        public static Cw A()
+        public static RunningApp Current()
         {
             return app;
         }
 
-        public Cw a()
+        public RunningApp MainAssembly()
         {
             return this;
         }
 
-        public string c()
+        public string VersionText()
         {
-            return typeof( Cw ).Assembly.GetName().Version.ToString();
+            return typeof( RunningApp ).Assembly.GetName().Version.ToString();
         }
     }
 }

@@ -63,7 +63,7 @@ namespace Menus
                 catch(Exception ex)
                 {
                     // Exceptions are logged here instead of escaping into AppKit's menu tracking.
-                    gO.b().b(ex);
+                    ExceptionLog.Instance().Log(ex);
                 }
             });
 

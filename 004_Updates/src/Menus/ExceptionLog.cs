@@ -6,18 +6,18 @@ namespace Menus
     /// <summary>
     /// The app's exception log, written through NLog.
     /// </summary>
-    public class gO
+    public class ExceptionLog
     {
-        private static readonly gO log = new gO();
+        private static readonly ExceptionLog log = new ExceptionLog();
 
-        public static gO b()
+        public static ExceptionLog Instance()
         {
             return log;
         }
 
-        public void b( Exception _exception )
+        public void Log( Exception _exception )
         {
-            fT.a().GetLogger( typeof( gO ).FullName ).Error( _exception, _exception.Message );
+            Logging.LogFactory().GetLogger( typeof( ExceptionLog ).FullName ).Error( _exception, _exception.Message );
         }
     }
 }

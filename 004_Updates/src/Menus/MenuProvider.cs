@@ -5,11 +5,11 @@ namespace Menus
     /// <summary>
     /// Provides a menu made on first use and filled by BuildMenu.
     /// </summary>
-    public abstract class gF
+    public abstract class MenuProvider
     {
         private NSMenu menu;
 
-        public NSMenu a()
+        public NSMenu GetMenu()
         {
             if ( menu == null )
             {
@@ -21,15 +21,15 @@ namespace Menus
 
         protected abstract void BuildMenu();
 
-        protected void A( NSMenuItem[] _items )
+        protected void AddItems( NSMenuItem[] _items )
         {
-            foreach ( NSMenuItem item in _items ) a().AddItem( item );
+            foreach ( NSMenuItem item in _items ) GetMenu().AddItem( item );
         }
     }
 
-    public class go : NSMenuItem
+    public class MenuItem : NSMenuItem
     {
-        public go( string _title ) : base( _title )
+        public MenuItem( string _title ) : base( _title )
         {
         }
     }

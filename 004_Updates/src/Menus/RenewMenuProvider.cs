@@ -3,21 +3,21 @@ using LocalizationResources;
 
 namespace Menus
 {
-    public class RenewMenuProvider : gF
+    public class RenewMenuProvider : MenuProvider
     {
-        public go RenewMenuItem { get; private set; } = new go( Strings.MaintenanceMenuHideNotification );
+        public MenuItem RenewMenuItem { get; private set; } = new MenuItem( Strings.MaintenanceMenuHideNotification );
 
         public RenewMenuProvider()
         {
             // With auto-enabling turned off, the menu items keep the enabled state they are given.
-            base.a().AutoEnablesItems = false;
+            base.GetMenu().AutoEnablesItems = false;
         }
 
         protected override void BuildMenu()
         {
             // The menu holds a single item, the one exposed through RenewMenuItem.
-            NSMenuItem[] items = new go[] { RenewMenuItem };
-            A( items );
+            NSMenuItem[] items = new MenuItem[] { RenewMenuItem };
+            AddItems( items );
         }
     }
 }

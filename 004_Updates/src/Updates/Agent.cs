@@ -5,8 +5,8 @@ using System.Net.Http.Headers;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using App;
 using c;
-using C;
 using f;
 using Newtonsoft.Json.Linq;
 using NLog;
@@ -49,19 +49,19 @@ namespace Updates
                 try
                 {
                     // Doing this here instead of in HttpClient due to bug in Mac NSUrlSessionHandler where it doesnt know authentication isn't just json and utf8 encoding, so it wants to encode the base64. Chinese characters in password screws this up.
-                    if ( Cu.a()?.Value<string>( StringTable.ie() ) != null )
+                    if ( LocalOverrides.Read()?.Value<string>( StringTable.ie() ) != null )
                     {
-                        string username = (string)Cu.a().Value<string>( StringTable.ie() ) ?? StringTable.M();
-                        string password = (string)Cu.a().Value<string>( StringTable.iF() ) ?? StringTable.M();
+                        string username = (string)LocalOverrides.Read().Value<string>( StringTable.ie() ) ?? StringTable.M();
+                        string password = (string)LocalOverrides.Read().Value<string>( StringTable.iF() ) ?? StringTable.M();
                         // UTF-8 keeps non-ASCII characters, which ASCII would turn into question marks.
                         string cre = Convert.ToBase64String( Encoding.UTF8.GetBytes( string.Format( StringTable.@if(), username, password ) ) );
                         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue( StringTable.iG(), cre );
                     }
 
                     // A configured address replaces the built-in default.
-                    string baseAddress = (string)Cu.a()?.Value<string>( StringTable.ig() ) ?? ci.KP;
+                    string baseAddress = (string)LocalOverrides.Read()?.Value<string>( StringTable.ig() ) ?? ci.KP;
                     List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
-                    form.Add( new KeyValuePair<string, string>( StringTable.iH(), Cw.A().a().c() ) );
+                    form.Add( new KeyValuePair<string, string>( StringTable.iH(), RunningApp.Current().MainAssembly().VersionText() ) );
 
                     // Telemetry is sent only when the caller asks for it, which
                     // CheckForUpdateAsync does for manual checks.
@@ -124,7 +124,7 @@ namespace Updates
         public static void LogMessage( string m )
         {
             // Every call fetches the named logger and prefixes the message with a fixed tag.
-            Logger l = fT.a().GetLogger( StringTable.EW() );
+            Logger l = Logging.LogFactory().GetLogger( StringTable.EW() );
             l.Info( StringTable.Ew() + m );
         }
     }

@@ -1,9 +1,9 @@
 using System;
+using App;
 using AppKit;
 using CoreGraphics;
 using f;
 using Foundation;
-using G;
 using LocalizationResources;
 using Menus;
 using Resources;
@@ -41,7 +41,7 @@ namespace Updates
                 Layer.BorderColor = NSColor.ControlAccentColor.CGColor;
             }
 
-            bannerLabel = new Gt( StringTable.M() );
+            bannerLabel = new Label( StringTable.M() );
             // The label starts at zero width and is centred vertically in the 30-point banner,
             // then grows with the view.
             bannerLabel.Frame = new CGRect( 0, ( BannerHeight - bannerLabel.Frame.Height ) / 2, 0, bannerLabel.Frame.Height );
@@ -55,10 +55,10 @@ namespace Updates
             renewButton.AddSelectedHandler( OnRenewSelected );
 
             renewButton.SegmentStyle = NSSegmentStyle.SmallSquare;
-            renewButton.SetImage( ft.a( StringTable.aV() ), 1 );
+            renewButton.SetImage( ft.ImageNamed( StringTable.aV() ), 1 );
             // Segment 1 shows an image and opens the renew menu, while segment 0 holds the text
             // label.
-            renewButton.SetMenu( renewMenu.a(), 1 );
+            renewButton.SetMenu( renewMenu.GetMenu(), 1 );
             SegmentLabel = Strings.MaintenanceMenuRenewNow;
             AddSubview( renewButton );
 
@@ -113,6 +113,6 @@ namespace Updates
 
         private RenewMenuProvider renewMenu;
         private TrialSegmentControl renewButton;
-        private Gt bannerLabel;
+        private Label bannerLabel;
     }
 }

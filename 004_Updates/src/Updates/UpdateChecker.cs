@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
-using C;
+using App;
 using f;
 using Foundation;
 using LocalizationResources;
@@ -62,7 +62,7 @@ namespace Updates
             bool forceRenotify = false;
 
             // Check if its time to fetch new version info
-            if ( ( _manual || isDebugBuild ) || ( _settings.NotifyVersionMethod != NotifyVersionMethod.Never && ( _settings.LastVersionCheckDate.AddDays( 7 ) < DateTime.Now || Cw.A().a().c() != _settings.LastCheckedVersionNumber ) ) )
+            if ( ( _manual || isDebugBuild ) || ( _settings.NotifyVersionMethod != NotifyVersionMethod.Never && ( _settings.LastVersionCheckDate.AddDays( 7 ) < DateTime.Now || RunningApp.Current().MainAssembly().VersionText() != _settings.LastCheckedVersionNumber ) ) )
             {
 
                 // Download the version data
@@ -78,7 +78,7 @@ namespace Updates
 
                     // Save last check date and version
                     _settings.LastVersionCheckDate = DateTime.Now;
-                    _settings.LastCheckedVersionNumber = Cw.A().a().c();
+                    _settings.LastCheckedVersionNumber = RunningApp.Current().MainAssembly().VersionText();
 
                     // Check if the local cache is out of date compared to web
                     if ( _settings.NotifyVersionMethod == NotifyVersionMethod.NextVersion )
@@ -103,7 +103,7 @@ namespace Updates
                     _settings.LastVersioncheckResults = jsonString;
                     // The settings are changed before this call, so it must come after all of
                     // them.
-                    ft.aM();
+                    ft.SaveSettings();
                     
                 }
                 catch( Exception )
@@ -138,9 +138,9 @@ namespace Updates
             string alertFree = (string)LastResult.Value<string>( StringTable.Iy() );
             if ( string.IsNullOrWhiteSpace(alertFree) ) alertFree = alert;
             string link = (string)LastResult.Value<string>( StringTable.IZ() );
-            // A version string from the values returned by Cu.a(), when present, takes priority
-            // over the server's answer.
-            string versionString = (string)Cu.a()?.Value<string>( StringTable.Iz() ) ?? (string)LastResult.Value<string>( StringTable.Iz() );
+            // A version string from the values returned by LocalOverrides.Read(), when present,
+            // takes priority over the server's answer.
+            string versionString = (string)LocalOverrides.Read()?.Value<string>( StringTable.Iz() ) ?? (string)LastResult.Value<string>( StringTable.Iz() );
             string version = (string)LastResult.Value<string>( StringTable.iA() );
             // The server sends expiry times in seconds and FromUnixTime takes milliseconds, so
             // 1700000000 becomes 1700000000000.
@@ -167,7 +167,7 @@ namespace Updates
 
             if ( !needsUpdate )
             {
-                if ( _manual ) await hZ.a( ft.a(), alert ?? StringTable.id(), new string[] { Strings.DialogOkayButton } );
+                if ( _manual ) await Alerts.ShowAsync( ft.MainWindow(), alert ?? StringTable.id(), new string[] { Strings.DialogOkayButton } );
                 return;
             }
 

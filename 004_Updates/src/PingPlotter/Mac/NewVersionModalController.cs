@@ -1,6 +1,6 @@
+using App;
 using AppKit;
 using CoreGraphics;
-using G;
 
 namespace PingPlotter.Mac
 {
@@ -13,8 +13,8 @@ namespace PingPlotter.Mac
 
         public NewVersionModalController( string _message, string _version, PlatformSettings _settings, bool _expired )
         {
-            Gt message = new Gt( _message );
-            Gt version = new Gt( _version );
+            Label message = new Label( _message );
+            Label version = new Label( _version );
             version.Frame = new CGRect( 0, message.Frame.Height + 8, version.Frame.Width, version.Frame.Height );
             Window.ContentView.AddSubview( message );
             Window.ContentView.AddSubview( version );
