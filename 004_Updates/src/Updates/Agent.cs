@@ -51,15 +51,15 @@ namespace Updates
                     // Doing this here instead of in HttpClient due to bug in Mac NSUrlSessionHandler where it doesnt know authentication isn't just json and utf8 encoding, so it wants to encode the base64. Chinese characters in password screws this up.
                     if ( LocalOverrides.Read()?.Value<string>( StringTable.ie() ) != null )
                     {
-                        string username = (string)LocalOverrides.Read().Value<string>( StringTable.ie() ) ?? StringTable.M();
-                        string password = (string)LocalOverrides.Read().Value<string>( StringTable.iF() ) ?? StringTable.M();
+                        string username = LocalOverrides.Read().Value<string>( StringTable.ie() ) ?? StringTable.M();
+                        string password = LocalOverrides.Read().Value<string>( StringTable.iF() ) ?? StringTable.M();
                         // UTF-8 keeps non-ASCII characters, which ASCII would turn into question marks.
                         string cre = Convert.ToBase64String( Encoding.UTF8.GetBytes( string.Format( StringTable.@if(), username, password ) ) );
                         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue( StringTable.iG(), cre );
                     }
 
                     // A configured address replaces the built-in default.
-                    string baseAddress = (string)LocalOverrides.Read()?.Value<string>( StringTable.ig() ) ?? ci.KP;
+                    string baseAddress = LocalOverrides.Read()?.Value<string>( StringTable.ig() ) ?? ci.KP;
                     List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
                     form.Add( new KeyValuePair<string, string>( StringTable.iH(), RunningApp.Current().MainAssembly().VersionText() ) );
 

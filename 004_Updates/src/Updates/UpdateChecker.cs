@@ -130,18 +130,18 @@ namespace Updates
 
             // An update is needed only when the status field equals one of two fixed values; a
             // missing field counts as no update.
-            bool needsUpdate = (string)LastResult.Value<string>( StringTable.Iw() ) == StringTable.aO() || (string)LastResult.Value<string>( StringTable.Iw() ) == StringTable.IX();
+            bool needsUpdate = LastResult.Value<string>( StringTable.Iw() ) == StringTable.aO() || LastResult.Value<string>( StringTable.Iw() ) == StringTable.IX();
             if ( !_manual && !needsUpdate && !isDebugBuild ) return;
 
-            string alert = (string)LastResult.Value<string>( StringTable.Ix() );
-            string releaseNotes = (string)LastResult.Value<string>( StringTable.IY() );
-            string alertFree = (string)LastResult.Value<string>( StringTable.Iy() );
+            string alert = LastResult.Value<string>( StringTable.Ix() );
+            string releaseNotes = LastResult.Value<string>( StringTable.IY() );
+            string alertFree = LastResult.Value<string>( StringTable.Iy() );
             if ( string.IsNullOrWhiteSpace(alertFree) ) alertFree = alert;
-            string link = (string)LastResult.Value<string>( StringTable.IZ() );
+            string link = LastResult.Value<string>( StringTable.IZ() );
             // A version string from the values returned by LocalOverrides.Read(), when present,
             // takes priority over the server's answer.
-            string versionString = (string)LocalOverrides.Read()?.Value<string>( StringTable.Iz() ) ?? (string)LastResult.Value<string>( StringTable.Iz() );
-            string version = (string)LastResult.Value<string>( StringTable.iA() );
+            string versionString = LocalOverrides.Read()?.Value<string>( StringTable.Iz() ) ?? LastResult.Value<string>( StringTable.Iz() );
+            string version = LastResult.Value<string>( StringTable.iA() );
             // The server sends expiry times in seconds and FromUnixTime takes milliseconds, so
             // 1700000000 becomes 1700000000000.
             DateTime expiryDateFree = ( (long)LastResult.Value<long>( StringTable.ia() ) * 1000 ).FromUnixTime();
