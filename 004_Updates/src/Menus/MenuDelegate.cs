@@ -48,9 +48,9 @@ namespace Menus
         {
         }
 
-        public MenuDelegate(Action IsOpening = null)
+        public MenuDelegate(Action onOpening = null)
         {
-            opening = IsOpening;
+            opening = onOpening;
         }
 
         public override void MenuWillHighlightItem(NSMenu Menu, NSMenuItem Item)

@@ -16,14 +16,14 @@ namespace Updates
 
         private event Action Activated;
 
-        public void AddActivatedHandler( Action _ )
+        public void AddActivatedHandler( Action _handler )
         {
-            Activated += _;
+            Activated += _handler;
         }
 
-        public void RemoveActivatedHandler( Action _ )
+        public void RemoveActivatedHandler( Action _handler )
         {
-            Activated -= _;
+            Activated -= _handler;
         }
 
         public override bool IsFlipped { get { return true; } }

@@ -8,14 +8,14 @@ namespace Updates
     {
         private event Action Selected;
 
-        public void AddSelectedHandler( Action _ )
+        public void AddSelectedHandler( Action _handler )
         {
-            Selected += _;
+            Selected += _handler;
         }
 
-        public void RemoveSelectedHandler( Action _ )
+        public void RemoveSelectedHandler( Action _handler )
         {
-            Selected -= _;
+            Selected -= _handler;
         }
 
         public TrialSegmentControl()
