@@ -46,7 +46,7 @@ namespace MagHubClient
         private Func<string, CerebroSessionSyncRequest[]> _getRegisteredSessionSyncStates;
         private Func<IClientInfo> _clientDetailsGetter;
         public Func<Task, object> HandleMagHubMessageForMagneto;
-        public bool IsConnected => ((ClientConnection)magnetoConnection)?.IsConnected ?? false;
+        public bool IsConnected => magnetoConnection?.IsConnected ?? false;
 
         public MagnetoClient(MagHubConfigUrl magHubConfigUrl, string machineID,
             string version, long lastMessageReceived,
@@ -305,14 +305,14 @@ namespace MagHubClient
                                 _machineID, _versionString, _lastMsgReceivedID,
                                 _cancelToken.Token);
 
-                            ((ClientConnection)connection).ContextException += Connection_ContextException;
+                            connection.ContextException += Connection_ContextException;
 
-                            ((ClientConnection)connection).Closed += (sender) => connectionClosedTcs.TrySetResult(null);
+                            connection.Closed += (sender) => connectionClosedTcs.TrySetResult(null);
                             // The inbox is only consumed after the socket is connected, and the
                             // connection is only published after that. Until it is published,
                             // IsConnected is false and outgoing posts are dropped.
                             await connection.Connect(HubEndPoint, WebSocketFactory);
-                            ((ClientConnection)connection).ConsumeInbox(_messageInboxQueue);
+                            connection.ConsumeInbox(_messageInboxQueue);
 
                             // magnetoConnection is set before the sync because
                             // SendRegisteredSyncStates reads it and sends through it.
@@ -353,7 +353,7 @@ namespace MagHubClient
                             // A sync or client details step that failed on a published connection
                             // closes it, so the loop retries on a fresh one. The wait below then
                             // only ends when the fresh connection closes.
-                            (magnetoConnection as ClientConnection)?.Close();
+                            magnetoConnection?.Close();
                             connectionClosedTcs = new TaskCompletionSource<object>();
                         }
 
@@ -397,7 +397,7 @@ namespace MagHubClient
             {
                 Timestamp = DateTime.Now,
                 UniqueID = MagnetoUniqueID,
-                Platform = (ClientPlatform)(byte)clientDetails.Platform,
+                Platform = clientDetails.Platform,
                 ServiceRunning = clientDetails.ServiceRunning,
                 Version = clientDetails.Version,
                 MachineID = clientDetails.MachineID,
@@ -535,7 +535,7 @@ namespace MagHubClient
             // Messages posted while disconnected are dropped, not kept for the next connection.
             if (IsConnected)
             {
-                (magnetoConnection as ClientConnection)?.SendMessage(msg);
+                magnetoConnection?.SendMessage(msg);
             }
         }
 
@@ -648,7 +648,7 @@ namespace MagHubClient
                 Exception ex = new Exception("Error from server while editing agent name: " + resultData.message);
                 AddExtendedExceptionData(ex);
                 ex.Data.Add("sentinelUniqueID", sentinelUniqueID);
-                throw ex; ;
+                throw ex;
             }
 
             return;
@@ -774,7 +774,7 @@ namespace MagHubClient
             // The token is cancelled before the queues complete, so their completion continuations
             // see cancellation and do not raise the unexpected-completion error.
             _cancelToken.Cancel();
-            (magnetoConnection as ClientConnection)?.Close();
+            magnetoConnection?.Close();
             _reactiveStreamDisposables.Dispose();
 
             _messageInboxQueue.Complete();
