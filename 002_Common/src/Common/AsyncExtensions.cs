@@ -60,8 +60,7 @@ namespace Common
         {
             try
             {
-                T result = await t;
-                return result;
+                return await t;
             }
             catch (Exception ex)
             {
@@ -83,10 +82,9 @@ namespace Common
                         target.TrySetException(task.Exception.InnerException);
                         break;
                     case TaskStatus.RanToCompletion:
-                        object result = null;
                         try
                         {
-                            result = ((dynamic)task).Result;
+                            object result = ((dynamic)task).Result;
                             if (result is T)
                                 target.TrySetResult((T)result);
                             else

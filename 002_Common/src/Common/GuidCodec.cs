@@ -14,8 +14,7 @@ namespace Common
         {
             try
             {
-                var guidObj = Guid.Parse(guid);
-                return ByteConverter.ToBase32(guidObj.ToByteArray());
+                return ByteConverter.ToBase32(Guid.Parse(guid).ToByteArray());
             }
             catch (Exception ex)
             {
