@@ -56,11 +56,11 @@ namespace Seldevel.Utils
             var valueParts = value.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (valueParts.Length == 0)
                 return TimeSpan.Zero;
-            var timePart1 = valueParts[0];
-            if(valueParts.Length==1 && char.IsDigit(timePart1.First()) && char.IsLetter(timePart1.Last()))
+            var firstPart = valueParts[0];
+            if(valueParts.Length==1 && char.IsDigit(firstPart.First()) && char.IsLetter(firstPart.Last()))
             {
-                var numberValue = timePart1.TakeWhile(c => !char.IsLetter(c)).Count();
-                valueParts = new string[] { timePart1.Substring(0, numberValue), timePart1.Substring(numberValue, timePart1.Length - numberValue) };
+                var numberLength = firstPart.TakeWhile(c => !char.IsLetter(c)).Count();
+                valueParts = new string[] { firstPart.Substring(0, numberLength), firstPart.Substring(numberLength, firstPart.Length - numberLength) };
             }
             var unit = valueParts.Length > 1 ? valueParts[1].ToLower()[0] : 's';
             valueParts[0] = valueParts[0].Replace(',', '.');
