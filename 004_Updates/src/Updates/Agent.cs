@@ -9,7 +9,6 @@ using App;
 using c;
 using f;
 using Newtonsoft.Json.Linq;
-using NLog;
 using Resources;
 
 
@@ -54,8 +53,8 @@ namespace Updates
                         string username = LocalOverrides.Read().Value<string>( StringTable.ie() ) ?? StringTable.M();
                         string password = LocalOverrides.Read().Value<string>( StringTable.iF() ) ?? StringTable.M();
                         // UTF-8 keeps non-ASCII characters, which ASCII would turn into question marks.
-                        string cre = Convert.ToBase64String( Encoding.UTF8.GetBytes( string.Format( StringTable.@if(), username, password ) ) );
-                        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue( StringTable.iG(), cre );
+                        string credentials = Convert.ToBase64String( Encoding.UTF8.GetBytes( string.Format( StringTable.@if(), username, password ) ) );
+                        client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue( StringTable.iG(), credentials );
                     }
 
                     // A configured address replaces the built-in default.
@@ -78,9 +77,7 @@ namespace Updates
 
                     // The body is returned whatever the HTTP status, so an error page reaches the
                     // JSON parser and fails there.
-                    string response = await result.Content.ReadAsStringAsync();
-
-                    return response;
+                    return await result.Content.ReadAsStringAsync();
                 }
                 catch
                 {
@@ -121,11 +118,10 @@ namespace Updates
         }
 
         // Log API
-        public static void LogMessage( string m )
+        public static void LogMessage( string message )
         {
             // Every call fetches the named logger and prefixes the message with a fixed tag.
-            Logger l = Logging.LogFactory().GetLogger( StringTable.EW() );
-            l.Info( StringTable.Ew() + m );
+            Logging.LogFactory().GetLogger( StringTable.EW() ).Info( StringTable.Ew() + message );
         }
     }
 }
