@@ -23,7 +23,8 @@ namespace App
     }
 
     /// <summary>
-    /// Current() is the running app and MainAssembly() its main assembly, whose version text VersionText() gives.
+    /// Current() is the running app and MainAssembly() its main assembly, whose version text
+    /// VersionText() gives.
     /// </summary>
     public class RunningApp
     {
